@@ -159,7 +159,7 @@ public class EnemyScript : MonoBehaviour  {
 		transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(dir), Convert.ToSingle(rotationSpeed) * Time.deltaTime);
 		dir = transform.TransformDirection(Vector3.forward);
 		GetComponent<CharacterController>().SimpleMove(dir * Convert.ToSingle(speed));
-		SendMessage("SetSpeed", speed, SendMessageOptions.DontRequireReceiver);
+		SendMessage("SetSpeed", Convert.ToSingle(speed), SendMessageOptions.DontRequireReceiver);
 	}
 	
 	public virtual IEnumerator AttackTarget ()  {

@@ -75,7 +75,7 @@ public class Component : Object {
 		bool received = false;
 		foreach (var c in gameObject.components) {
 			var method = c.GetType().GetMethod(methodName);
-			if (method != null) { method.Invoke(c, new[] { value }); received = true; }
+			if (method?.GetParameters()[0].ParameterType == value.GetType()) { method.Invoke(c, new[] { value }); received = true; }
 		}
 		if (!received && options == SendMessageOptions.RequireReceiver) Console.WriteLine($"SendMessage {methodName} has no receiver!");
 	}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.Collections;
 
 [System.Serializable]
@@ -37,11 +36,11 @@ public class EnemyScript : MonoBehaviour  {
 			break;
 			
 			case 1: // search
-			if(Convert.ToSingle(searchTime) > 0)
+			if(searchTime > 0)
 			{
 				if(canSee)
 					state = 2;
-				searchTime = Convert.ToSingle(searchTime) - Time.deltaTime;
+				searchTime = searchTime - Time.deltaTime;
 			}
 			else
 			{
@@ -156,17 +155,17 @@ public class EnemyScript : MonoBehaviour  {
 		Vector3 dir = position - transform.position;
 		dir.y = 0;
 		SendMessage("SetSpeed", 0.0f);
-		transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(dir), Convert.ToSingle(rotationSpeed) * Time.deltaTime);
+		transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(dir), rotationSpeed * Time.deltaTime);
 		dir = transform.TransformDirection(Vector3.forward);
-		GetComponent<CharacterController>().SimpleMove(dir * Convert.ToSingle(speed));
-		SendMessage("SetSpeed", Convert.ToSingle(speed), SendMessageOptions.DontRequireReceiver);
+		GetComponent<CharacterController>().SimpleMove(dir * speed);
+		SendMessage("SetSpeed", speed, SendMessageOptions.DontRequireReceiver);
 	}
 	
 	public virtual IEnumerator AttackTarget ()  {
-		if (Time.time > Convert.ToSingle(shootTime) + Convert.ToSingle(reloadTime))
+		if (Time.time > shootTime + reloadTime)
 		{
 			shootTime = Time.time;
-			object speedTmp = speed;
+			float speedTmp = speed;
 			speed = 0;
 			animation.CrossFade("shoot", 0.3f);
 			yield return new WaitForSeconds(0.35f);
@@ -190,12 +189,12 @@ public class EnemyScript : MonoBehaviour  {
 	public Vector3 curWayPoint;
 	public float visionRange;
 	public float visionAngle;
-	public object rotationSpeed;
-	public object speed;
+	public float rotationSpeed;
+	public float speed;
 	public Vector3 lastVisibleTargetPosition;
-	public object searchTime;
-	public object maxSearchTime;
+	public float searchTime;
+	public float maxSearchTime;
 	public  GameObject bullet;
-	public object shootTime;
-	public object reloadTime;
+	public float shootTime;
+	public float reloadTime;
 }

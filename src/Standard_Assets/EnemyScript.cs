@@ -89,7 +89,7 @@ public class EnemyScript : MonoBehaviour  {
 		GameObject[] terrainWaypoints = GameObject.FindGameObjectsWithTag("Waypoint1");
 		waypoints = new GameObject[terrainWaypoints.Length];
 		foreach (GameObject waypoint in terrainWaypoints){
-		int number = ((WaypointScript)waypoint.GetComponent(typeof(WaypointScript))).getWaypointNumber();
+		int number = waypoint.GetComponent<WaypointScript>().getWaypointNumber();
 		waypoints[number] = waypoint;
 		}
 	}
@@ -104,7 +104,7 @@ public class EnemyScript : MonoBehaviour  {
 				closestWaypoint = waypoint;
 			}
 		}
-		return ((WaypointScript)closestWaypoint.GetComponent(typeof(WaypointScript))).getWaypointNumber();
+		return closestWaypoint.GetComponent<WaypointScript>().getWaypointNumber();
 	}
 	
 	public virtual void  CheckWaypointDistance (){

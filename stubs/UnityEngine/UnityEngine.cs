@@ -59,8 +59,8 @@ public class GameObject : Object {
 	public Transform transform;
 	public GameObject () { all.Add(this); transform = AddComponent<Transform>(); }
 	public T AddComponent<T> () where T : Component, new() { var c = new T { gameObject = this }; components.Add(c); return c; }
-	public Component GetComponent (Type type) => components.Find(type.IsInstanceOfType);
-	public Rigidbody rigidbody => (Rigidbody)GetComponent(typeof(Rigidbody));
+	public T GetComponent<T> () where T : Component => (T)components.Find(c => c is T);
+	public Rigidbody rigidbody => GetComponent<Rigidbody>();
 	public static GameObject FindWithTag (string tag) => all.Find(g => g.tag == tag);
 	public static GameObject[] FindGameObjectsWithTag (string tag) => all.FindAll(g => g.tag == tag).ToArray();
 }
@@ -70,7 +70,7 @@ public class Component : Object {
 	public Transform transform => gameObject.transform;
 	public string tag => gameObject.tag;
 	public Animation animation => GetComponent<Animation>();
-	public T GetComponent<T> () where T : Component => (T)gameObject.GetComponent(typeof(T));
+	public T GetComponent<T> () where T : Component => gameObject.GetComponent<T>();
 	public void SendMessage (string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
 		bool received = false;
 		foreach (var c in gameObject.components) {
